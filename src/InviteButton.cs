@@ -1,0 +1,26 @@
+using UnityEngine;
+using com.calroRix.VkUnityPlugin;
+
+public class InviteButton : MonoBehaviour
+{
+	public Transform FriendsInviteDialog;
+	public void OpenFriendsWindow()
+	{
+	    if (VkApi.VkApiInstance.IsUserLoggedIn)
+	    {
+	        FriendsInviteDialog.gameObject.SetActive(true);
+	        FriendsInviteDialog.GetComponentInChildren<FriendPanelManager>().PopulateCards();
+	    }
+	    else
+        {
+            VkApi.VkApiInstance.LoggedIn += new System.Action(OnLoggedIn);
+            VkApi.VkApiInstance.Login();
+	    }
+	}
+
+    private void OnLoggedIn()
+    {
+        FriendsInviteDialog.gameObject.SetActive(true);
+        FriendsInviteDialog.GetComponentInChildren<FriendPanelManager>().PopulateCards();
+    }
+}

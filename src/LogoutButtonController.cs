@@ -1,0 +1,30 @@
+using UnityEngine;
+using com.calroRix.VkUnityPlugin;
+
+public class LogoutButtonController : MonoBehaviour
+{
+	private Button loginbtn;
+	private VkApi vkapi;
+    bool doLogout = true;
+	// Use this for initialization
+	void Start () 
+	{
+		vkapi=VkApi.VkApiInstance;
+		loginbtn=this.GetComponent<Button>();
+	}
+	
+	public void onClick()
+    {
+        if (doLogout)
+        {
+            doLogout = false;
+            FindObjectOfType<CurrentUserPanelLogic>().SetUp(new VKUser() { photo_200 = string.Empty, first_name = "Гость", last_name = string.Empty });
+            VkApi.VkApiInstance.Logout();
+        }
+        else
+        {
+            doLogout = true;
+            VkApi.VkApiInstance.Login();
+        }
+    }
+}

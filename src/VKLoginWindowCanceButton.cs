@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class VKLoginWindowCanceButton : MonoBehaviour {
+
+    public void CloseWindow()
+    {
+        this.transform.transform.parent.parent.gameObject.SetActive(false);
+    }
+}
