@@ -87,6 +87,7 @@ public class FriendPanelManager : MonoBehaviour {
 		Dictionary<string, object> dict = com.calroRix.VkUnityPlugin.MiniJSON.Json.Deserialize(arg1.response) as Dictionary<string, object>;
 		Dictionary<string,object>response= (Dictionary<string,object>)dict["response"];
 		List<object>items=(List<object>)response["items"];
+		friends.Clear();
 		foreach(var item in items)
 		{
 			VKUser tmp_user=VKUser.Deserialize(item);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using com.calroRix.VkUnityPlugin;
 
 public class LogoutButtonController : MonoBehaviour

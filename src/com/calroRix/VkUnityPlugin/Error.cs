@@ -1,0 +1,6 @@
+namespace com.calroRix.VkUnityPlugin {
+    public class Error {
+        public string error_code;
+        public string error_msg;
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+
+namespace com.calroRix.VkUnityPlugin.MiniJSON {
+    public static class Json {
+        /// <summary>
+        /// Parses JSON into Dictionary&lt;string, object&gt;, List&lt;object&gt;, string, long, double, bool
+        /// or null; null for text that isn't JSON.
+        /// </summary>
+        public static object Deserialize(string json) {
+            try {
+                using (JsonDocument doc = JsonDocument.Parse(json)) {
+                    return Convert(doc.RootElement);
+                }
+            } catch (JsonException) {
+                return null;
+            }
+        }
+
+        static object Convert(JsonElement e) {
+            switch (e.ValueKind) {
+                case JsonValueKind.Object: return e.EnumerateObject().ToDictionary(p => p.Name, p => Convert(p.Value));
+                case JsonValueKind.Array: return e.EnumerateArray().Select(Convert).ToList();
+                case JsonValueKind.String: return e.GetString();
+                case JsonValueKind.Number: return e.TryGetInt64(out long l) ? l : (object)e.GetDouble();
+                case JsonValueKind.True: return true;
+                case JsonValueKind.False: return false;
+                default: return null;
+            }
+        }
+    }
+}
