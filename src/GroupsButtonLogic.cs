@@ -35,6 +35,7 @@ public class GroupsButtonLogic : MonoBehaviour
         VkGroupsLogic.isVkGamesMember = false;
         if (!VkApi.VkApiInstance.IsUserLoggedIn)
         {
+            VkApi.VkApiInstance.LoggedIn -= AferLogin;
             VkApi.VkApiInstance.LoggedIn += new Action(AferLogin);
             VkApi.VkApiInstance.Login();
         }
@@ -63,6 +64,11 @@ public class GroupsButtonLogic : MonoBehaviour
     {
         VkApi.VkApiInstance.LoggedIn -= AferLogin;
         StartCoroutine(WaitAndContinue());
+    }
+
+    void OnDestroy()
+    {
+        VkApi.VkApiInstance.LoggedIn -= AferLogin;
     }
 
     IEnumerator WaitAndContinue()

@@ -13,6 +13,7 @@ public class InviteButton : MonoBehaviour
 	    }
 	    else
         {
+            VkApi.VkApiInstance.LoggedIn -= OnLoggedIn;
             VkApi.VkApiInstance.LoggedIn += new System.Action(OnLoggedIn);
             VkApi.VkApiInstance.Login();
 	    }
@@ -20,7 +21,13 @@ public class InviteButton : MonoBehaviour
 
     private void OnLoggedIn()
     {
+        VkApi.VkApiInstance.LoggedIn -= OnLoggedIn;
         FriendsInviteDialog.gameObject.SetActive(true);
         FriendsInviteDialog.GetComponentInChildren<FriendPanelManager>().PopulateCards();
+    }
+
+    void OnDestroy()
+    {
+        VkApi.VkApiInstance.LoggedIn -= OnLoggedIn;
     }
 }
