@@ -108,7 +108,7 @@ public class FriendPanelManager : MonoBehaviour {
 		int residue=friends.Count%friendCards.Count==0?0:1;
 		return (devide+residue);
 	}
-	int GetNumberOfFriendsOnPages(int page)
+	int GetNumberOfFriendsOnPage(int page)
 	{
         if (page > GetNumberOfPages())
         {
@@ -168,15 +168,15 @@ public class FriendPanelManager : MonoBehaviour {
         PopulateCards();
 	}
 
-    public void DeletUserWithId(long id)
+    public void DeleteUserWithId(long id)
     {
         friends.Remove(friends.Find(i => i.id == id));
     }
 
 	public void ShiftLeft(int cardNumber=0)
 	{
-        bool isCurrentPageEmpty = GetNumberOfFriendsOnPages(CurrentPage) == 0;
-        bool isCurrentPageFull = GetNumberOfFriendsOnPages(CurrentPage) == friendCards.Count;
+        bool isCurrentPageEmpty = GetNumberOfFriendsOnPage(CurrentPage) == 0;
+        bool isCurrentPageFull = GetNumberOfFriendsOnPage(CurrentPage) == friendCards.Count;
         bool isLastPage = GetNumberOfPages() == CurrentPage;
 
         if (isCurrentPageEmpty)
@@ -184,23 +184,23 @@ public class FriendPanelManager : MonoBehaviour {
             BackButtonClick();
             return;
         }
-        for (int i = cardNumber - 1; i < GetNumberOfFriendsOnPages(CurrentPage) - 1; i++)
+        for (int i = cardNumber - 1; i < GetNumberOfFriendsOnPage(CurrentPage) - 1; i++)
 		{
 			friendCards[i].GetComponent<InviteLogic>().friend=friendCards[i+1].GetComponent<InviteLogic>().friend;
 		}
         if (isLastPage)
         {
-            if(cardNumber!=GetNumberOfFriendsOnPages(CurrentPage)+1)
-            friendCards[GetNumberOfFriendsOnPages(CurrentPage) - 1].GetComponent<InviteLogic>().friend = friendCards[GetNumberOfFriendsOnPages(CurrentPage)].GetComponent<InviteLogic>().friend;
-			friendCards[GetNumberOfFriendsOnPages(CurrentPage) ].GetComponent<InviteLogic>().friend=null;
+            if(cardNumber!=GetNumberOfFriendsOnPage(CurrentPage)+1)
+            friendCards[GetNumberOfFriendsOnPage(CurrentPage) - 1].GetComponent<InviteLogic>().friend = friendCards[GetNumberOfFriendsOnPage(CurrentPage)].GetComponent<InviteLogic>().friend;
+			friendCards[GetNumberOfFriendsOnPage(CurrentPage) ].GetComponent<InviteLogic>().friend=null;
         }
         else
-            friendCards[GetNumberOfFriendsOnPages(CurrentPage)-1].GetComponent<InviteLogic>().friend = friends[((CurrentPage - 1) * friendCards.Count) + friendCards.Count - 1];
+            friendCards[GetNumberOfFriendsOnPage(CurrentPage)-1].GetComponent<InviteLogic>().friend = friends[((CurrentPage - 1) * friendCards.Count) + friendCards.Count - 1];
 
 	}
-	public List<VKUser>GetFrinedOnPage(int page)
+	public List<VKUser>GetFriendsOnPage(int page)
 	{
-		int end=GetNumberOfFriendsOnPages(CurrentPage);
+		int end=GetNumberOfFriendsOnPage(CurrentPage);
 		int i=(CurrentPage-1)*friendCards.Count;
 
 		List<VKUser>rf=new List<VKUser>();
@@ -221,13 +221,13 @@ public class FriendPanelManager : MonoBehaviour {
     }
 	public void PopulateCards()
 	{
-		int number=GetNumberOfFriendsOnPages(CurrentPage);
+		int number=GetNumberOfFriendsOnPage(CurrentPage);
         if (number == 0 && CurrentPage != 1)
         {
             BackButtonClick();
             return;
         }
-		List<VKUser>CurrentPageList=GetFrinedOnPage(CurrentPage);
+		List<VKUser>CurrentPageList=GetFriendsOnPage(CurrentPage);
 		for (int i = 0; i < number; i++)
 		{
             friendCards[i].GetComponent<InviteLogic>().friend = CurrentPageList[i];

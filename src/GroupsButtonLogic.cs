@@ -35,8 +35,8 @@ public class GroupsButtonLogic : MonoBehaviour
         VkGroupsLogic.isVkGamesMember = false;
         if (!VkApi.VkApiInstance.IsUserLoggedIn)
         {
-            VkApi.VkApiInstance.LoggedIn -= AferLogin;
-            VkApi.VkApiInstance.LoggedIn += new Action(AferLogin);
+            VkApi.VkApiInstance.LoggedIn -= AfterLogin;
+            VkApi.VkApiInstance.LoggedIn += new Action(AfterLogin);
             VkApi.VkApiInstance.Login();
         }
         else
@@ -60,15 +60,15 @@ public class GroupsButtonLogic : MonoBehaviour
         GroupsPanel.GetComponent<VkGroupsLogic>().Refresh();
     }
 
-    void AferLogin()
+    void AfterLogin()
     {
-        VkApi.VkApiInstance.LoggedIn -= AferLogin;
+        VkApi.VkApiInstance.LoggedIn -= AfterLogin;
         StartCoroutine(WaitAndContinue());
     }
 
     void OnDestroy()
     {
-        VkApi.VkApiInstance.LoggedIn -= AferLogin;
+        VkApi.VkApiInstance.LoggedIn -= AfterLogin;
     }
 
     IEnumerator WaitAndContinue()

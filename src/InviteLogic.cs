@@ -41,7 +41,7 @@ public class InviteLogic : FriendManager
     {
         base.OnAppSendRequest(r);
         FriendPanelManager Manager = FriendPanelManager.Instance;
-        Manager.DeletUserWithId(friend.id);
+        Manager.DeleteUserWithId(friend.id);
         Manager.PopulateCards();
     }
 
@@ -61,7 +61,7 @@ public class InviteLogic : FriendManager
             GlobalErrorHandler.Instance.Notification.Notify(r);
             return;
         }
-        GlobalErrorHandler.Instance.Notification.Notity(r.response);
+        GlobalErrorHandler.Instance.Notification.Notify(r.response);
     }
 
 	public void StopGear()

@@ -33,13 +33,13 @@ public class VkGroupsLogic : MonoBehaviour
             VKRequest r = new VKRequest
             {
                 url = "groups.join?group_id=121448288",
-                CallBackFunction = OnFrGoupJoined
+                CallBackFunction = OnFrGroupJoined
             };
             VkApi.VkApiInstance.Call(r);
         }
     }
 
-    public void OnFrGoupJoined(VKRequest r)
+    public void OnFrGroupJoined(VKRequest r)
     {
         if (r.error != null)
             return;
@@ -72,13 +72,13 @@ public class VkGroupsLogic : MonoBehaviour
             VKRequest r = new VKRequest
             {
                 url = "groups.join?group_id=78616012",
-                CallBackFunction = OnVkGamesGoupJoined
+                CallBackFunction = OnVkGamesGroupJoined
             };
             VkApi.VkApiInstance.Call(r);
         }
     }
 
-    public void OnVkGamesGoupJoined(VKRequest r)
+    public void OnVkGamesGroupJoined(VKRequest r)
     {
         if (r.error != null)
             return;

@@ -14,11 +14,11 @@ public class VkMainController : MonoBehaviour
 	public TextMesh Score;
     private readonly string executeParams = "var needbonus=API.storage.get({\"key\":\"needbonus\"});var myinfo = API.users.get({\"fields\":\"photo_200\"})[0];return {\"myinfo\": myinfo,\"needbonus\":needbonus};";
 
-    bool finishedUpdatingAchivements = true;
+    bool finishedUpdatingAchievements = true;
 
 	static Action co;
 
-    public void OnlineChieck()
+    public void OnlineCheck()
     {
         string url = "http://www.google-analytics.com/__utm.gif";
 		Action<DownloadRequest>  onFinished =  (DownloadRequest r) => {
@@ -52,19 +52,19 @@ public class VkMainController : MonoBehaviour
 
         };
         VkApi.VkApiInstance.LoggedIn += () => {
-            OnlineChieck();
+            OnlineCheck();
         };
-        OnlineChieck();
+        OnlineCheck();
         CurrentUserPanel.SetActive(true);
     }
 
 
-    void GetVKUserAchevements()
+    void GetVKUserAchievements()
     {
-        StartCoroutine(_GetVKUserAchevements());
+        StartCoroutine(_GetVKUserAchievements());
     }
 
-    IEnumerator _GetVKUserAchevements()
+    IEnumerator _GetVKUserAchievements()
     {
         string url = "http://fruit1.scoreserver.example/and/api.php?method=get&viewer_id=" + VkApi.CurrentToken.user_id;
         WWW www = new WWW(url);
@@ -135,7 +135,7 @@ public class VkMainController : MonoBehaviour
     }
 
     private string needbonus = "1";
-    private void IsUserCheckRespose(VKRequest r)
+    private void IsUserCheckResponse(VKRequest r)
     {
         if (r.error != null)
         {
@@ -147,7 +147,7 @@ public class VkMainController : MonoBehaviour
         Dictionary<string, object> resp = (Dictionary<string, object>)dict["response"];
         needbonus = (string)resp["needbonus"];
 
-        GetVKUserAchevements();
+        GetVKUserAchievements();
 
         VkMainController.isInitialized = true;
         VKUser myuser = VKUser.Deserialize(resp["myinfo"]);
@@ -161,7 +161,7 @@ public class VkMainController : MonoBehaviour
             VKRequest r = new VKRequest
             {
                 url = "execute?code=" + executeParams,
-                CallBackFunction = IsUserCheckRespose
+                CallBackFunction = IsUserCheckResponse
             };
             VkApi.VkApiInstance.Call(r);
         }

@@ -21,12 +21,12 @@ namespace com.calroRix.VkUnityPlugin {
 
         public void OkButtonClicked(){
             _current.Element.OnYesButton();
-            // NextElement is checked before ProccessNext advances the queue, so the panel hides
+            // NextElement is checked before ProcessNext advances the queue, so the panel hides
             // only when this is the final prompt.
             if (_current.NextElement == null) {
                 this.gameObject.SetActive(false);
             }
-            ProccessNext();
+            ProcessNext();
         }
 
         public void CancelButtonClicked(){
@@ -34,7 +34,7 @@ namespace com.calroRix.VkUnityPlugin {
             if (_current.NextElement == null) {
                 this.gameObject.SetActive(false);
             }
-            ProccessNext();
+            ProcessNext();
         }
     }
 

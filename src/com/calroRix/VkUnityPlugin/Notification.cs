@@ -8,10 +8,10 @@ namespace com.calroRix.VkUnityPlugin {
         public VKYesNoMessageBox MessageBox;
 
         public void Notify(VKRequest r) {
-            Notity("Ошибка " + r.error.error_code + ": " + r.error.error_msg);
+            Notify("Ошибка " + r.error.error_code + ": " + r.error.error_msg);
         }
 
-        public void Notity(string text) {
+        public void Notify(string text) {
             MessageBox.Add(new YesNoTaskData { Message = text, OnYesButton = Dismissed, OnNoButton = Dismissed });
         }
 

@@ -26,7 +26,7 @@ namespace com.calroRix.VkUnityPlugin {
 
         protected abstract void StartProcessing();
 
-        protected void ProccessNext() {
+        protected void ProcessNext() {
             _current = _current.NextElement;
             if (_current != null) {
                 StartProcessing();

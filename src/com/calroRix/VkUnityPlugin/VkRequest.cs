@@ -20,6 +20,6 @@ namespace com.calroRix.VkUnityPlugin {
         public int attempt;
         public Action<VKRequest> CallBackFunction;
         public object[] data;
-        public bool needsToBeeConfirmed = false;
+        public bool needsToBeConfirmed = false;
     }
 }
