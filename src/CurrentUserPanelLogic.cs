@@ -65,31 +65,31 @@ public class CurrentUserPanelLogic : MonoBehaviour {
 
         // A cached photo wins over u.photo_200, so a cached avatar is never downloaded again. With
         // no URL and no cache, the default picture is used.
-        Sprite expires = getPhotoFromCache(VkApi.CurrentToken.user_id);
+        Sprite cachedPhoto = getPhotoFromCache(VkApi.CurrentToken.user_id);
 
-        if (!String.IsNullOrEmpty(u.photo_200) && expires == null) {
+        if (!String.IsNullOrEmpty(u.photo_200) && cachedPhoto == null) {
             VkApi.Downloader.download(new DownloadRequest {
                 url = u.photo_200, 
                 onFinished = callback
             });
-        }else if (expires == null){
+        }else if (cachedPhoto == null){
             image.sprite = uknownUser;
         }else{
-            image.sprite = expires;
+            image.sprite = cachedPhoto;
         }
     }
 
     Sprite getPhotoFromCache(string id){
         // Key is the id plus "sprite", so id "123" maps to "123sprite". The value is base64 JPEG
         // bytes.
-        string returnArray = PlayerPrefs.GetString(id + "sprite", String.Empty); 
-        if (string.IsNullOrEmpty(returnArray)) {
+        string cachedBase64 = PlayerPrefs.GetString(id + "sprite", String.Empty); 
+        if (string.IsNullOrEmpty(cachedBase64)) {
             return null;
         }
         // LoadImage resizes the texture to the decoded image. The 200x200 sprite rect needs the
         // image to be at least that size.
         Texture2D img = new Texture2D(200, 200);
-        img.LoadImage(Convert.FromBase64String(returnArray));
+        img.LoadImage(Convert.FromBase64String(cachedBase64));
         Sprite photo = Sprite.Create(img, new Rect(0,0,200,200), new Vector2(0.5f, 0.5f));
         return photo;
     }
@@ -100,13 +100,13 @@ public class CurrentUserPanelLogic : MonoBehaviour {
         PlayerPrefs.SetString(id + "sprite", recodedBase64);
     }
 
-    void OnGotUserData(VKRequest arg1) {
-        if (arg1.error != null) {
+    void OnGotUserData(VKRequest r) {
+        if (r.error != null) {
             return;
         }
         // Expects {"response":[user, ...]} and uses only the first user. An error returns early
         // and leaves the panel unchanged.
-        Dictionary<string, object> resp_wrap = (Json.Deserialize(arg1.response) as Dictionary<string, object>);
+        Dictionary<string, object> resp_wrap = Json.Deserialize(r.response) as Dictionary<string, object>;
         List<object> resp = (List<object>)resp_wrap["response"];
         SetUp(VKUser.Deserialize(resp[0]));
     }

@@ -8,7 +8,7 @@ public class FriendPanelManager : MonoBehaviour {
   
     public Sprite uknownUserPhoto;
     private VkApi vkapi;
-    private Downloader d;
+    private Downloader downloader;
     public Button RefreshButton;
     public VkSettings sets;
     public Text pageNubmerDisplay;
@@ -44,7 +44,7 @@ public class FriendPanelManager : MonoBehaviour {
 		Instance = this;
 		sets = VkApi.VkSetts;
 	    vkapi = VkApi.VkApiInstance;
-	    d = vkapi.gameObject.GetComponent<Downloader>();
+	    downloader = vkapi.gameObject.GetComponent<Downloader>();
 	    GetFriends();
 	}
 
@@ -76,15 +76,15 @@ public class FriendPanelManager : MonoBehaviour {
         VkApi.VkApiInstance.Call(r);
     }
 	
-	public void OnGetFriendsCompleted(VKRequest arg1) 
+	public void OnGetFriendsCompleted(VKRequest r) 
 	{
-	    if (arg1.error != null)
+	    if (r.error != null)
 	    {
 	        RefreshButton.enabled = true;
 	        return;
 	    }
 		gotFriendsList=true;
-		Dictionary<string, object> dict = com.calroRix.VkUnityPlugin.MiniJSON.Json.Deserialize(arg1.response) as Dictionary<string, object>;
+		Dictionary<string, object> dict = com.calroRix.VkUnityPlugin.MiniJSON.Json.Deserialize(r.response) as Dictionary<string, object>;
 		Dictionary<string,object>response= (Dictionary<string,object>)dict["response"];
 		List<object>items=(List<object>)response["items"];
 		friends.Clear();
@@ -104,9 +104,9 @@ public class FriendPanelManager : MonoBehaviour {
         {
             return 1;
         }
-		int devide=friends.Count 		/ friendCards.Count;
+		int fullPages=friends.Count 		/ friendCards.Count;
 		int residue=friends.Count%friendCards.Count==0?0:1;
-		return (devide+residue);
+		return (fullPages+residue);
 	}
 	int GetNumberOfFriendsOnPage(int page)
 	{
@@ -203,13 +203,13 @@ public class FriendPanelManager : MonoBehaviour {
 		int end=GetNumberOfFriendsOnPage(CurrentPage);
 		int i=(CurrentPage-1)*friendCards.Count;
 
-		List<VKUser>rf=new List<VKUser>();
+		List<VKUser>pageFriends=new List<VKUser>();
 		for(int c=0;c<end;c++)
 		{
-			rf.Add(friends[i]);
+			pageFriends.Add(friends[i]);
 			i++;
 		}
-		return rf;
+		return pageFriends;
 	}
 
 	 public void ClearCurrentPageImages()

@@ -36,7 +36,7 @@ public class GroupsButtonLogic : MonoBehaviour
         if (!VkApi.VkApiInstance.IsUserLoggedIn)
         {
             VkApi.VkApiInstance.LoggedIn -= AfterLogin;
-            VkApi.VkApiInstance.LoggedIn += new Action(AfterLogin);
+            VkApi.VkApiInstance.LoggedIn += AfterLogin;
             VkApi.VkApiInstance.Login();
         }
         else

@@ -7,7 +7,7 @@ public class GroupsCloseButton : MonoBehaviour {
     public void CloseWindow()
     {
        
-        this.transform.gameObject.SendMessage("Hide");
+        this.gameObject.SendMessage("Hide");
         FindObjectOfType<VkMainController>().CurrentUserPanel.GetComponent<ShowPanel>().Show();
     }
 

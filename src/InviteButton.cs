@@ -14,7 +14,7 @@ public class InviteButton : MonoBehaviour
 	    else
         {
             VkApi.VkApiInstance.LoggedIn -= OnLoggedIn;
-            VkApi.VkApiInstance.LoggedIn += new System.Action(OnLoggedIn);
+            VkApi.VkApiInstance.LoggedIn += OnLoggedIn;
             VkApi.VkApiInstance.Login();
 	    }
 	}

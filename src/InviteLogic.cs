@@ -20,7 +20,7 @@ public class InviteLogic : FriendManager
         VKRequest r = new VKRequest
         {
             url = "apps.sendRequest?user_id=" + friend.id + "&text=hello_from_vk_plugin2&type=request&name=sayhello1",
-            CallBackFunction = OnAppSendRequest2
+            CallBackFunction = OnNotificationToAdminSent
         };
         VkApi.VkApiInstance.Call(r);
     }
@@ -45,7 +45,7 @@ public class InviteLogic : FriendManager
         Manager.PopulateCards();
     }
 
-    void OnAppSendRequest2(VKRequest r)
+    void OnNotificationToAdminSent(VKRequest r)
     {
         string tmp_error = string.Empty;
         try
@@ -70,12 +70,12 @@ public class InviteLogic : FriendManager
 
 	public void ResetTexture()
 	{
-        Sprite uknUser = FindObjectOfType<FriendPanelManager>().uknownUserPhoto;
-        if (i.sprite != null && i.sprite != uknUser)
+        Sprite unknownUser = FindObjectOfType<FriendPanelManager>().uknownUserPhoto;
+        if (i.sprite != null && i.sprite != unknownUser)
 		{
             Destroy(i.sprite.texture);
 		}
-        i.sprite = uknUser;
+        i.sprite = unknownUser;
 
 	}
     

@@ -11,7 +11,7 @@ public class LoginMotivation : MonoBehaviour {
 	void Start () {
             if (!VkApi.VkApiInstance.IsUserLoggedIn && Application.systemLanguage.ToString() == "Russian")
             {
-                VkLoginMotivationPanel.GetComponent<ShowPanel>().Show();
+                VkLoginMotivationPanel.Show();
             }
             else
             {
@@ -37,13 +37,13 @@ public class LoginMotivation : MonoBehaviour {
 
     public void Hide()
     {
-        VkLoginMotivationPanel.GetComponent<ShowPanel>().Hide();
+        VkLoginMotivationPanel.Hide();
         ShowMenuItems();
     }
 
     public void Login()
     {
-        VkLoginMotivationPanel.GetComponent<ShowPanel>().Hide();
+        VkLoginMotivationPanel.Hide();
         ShowMenuItems();
         VkApi.VkApiInstance.Login();
     }

@@ -4,14 +4,14 @@ using com.calroRix.VkUnityPlugin;
 
 public class LogoutButtonController : MonoBehaviour
 {
-	private Button loginbtn;
+	private Button logoutbtn;
 	private VkApi vkapi;
     bool doLogout = true;
 	// Use this for initialization
 	void Start () 
 	{
 		vkapi=VkApi.VkApiInstance;
-		loginbtn=this.GetComponent<Button>();
+		logoutbtn=this.GetComponent<Button>();
 	}
 	
 	public void onClick()

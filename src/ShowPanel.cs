@@ -23,7 +23,7 @@ public class ShowPanel : MonoBehaviour
 
     public void Show()
     {
-        VkApi.VkApiInstance.LoggedIn += new Action(Hide);
+        VkApi.VkApiInstance.LoggedIn += Hide;
         obj_finish.transform.position = startPos;
         time = 1.0f;
         Display(true);
@@ -31,7 +31,7 @@ public class ShowPanel : MonoBehaviour
 
     public void Hide()
     {
-        VkApi.VkApiInstance.LoggedIn -= new Action(Hide);
+        VkApi.VkApiInstance.LoggedIn -= Hide;
         Display(false);
     }
 

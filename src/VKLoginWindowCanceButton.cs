@@ -4,6 +4,6 @@ public class VKLoginWindowCanceButton : MonoBehaviour {
 
     public void CloseWindow()
     {
-        this.transform.transform.parent.parent.gameObject.SetActive(false);
+        this.transform.parent.parent.gameObject.SetActive(false);
     }
 }
