@@ -64,9 +64,9 @@ static class Program {
         main.Score = Label("score", game, db.f_Get_Total().ToString());
 
         GameObject loginPanel = Make("login panel", null);
-        loginPanel.AddComponent<LoginPanelColse>();
+        loginPanel.AddComponent<LoginPanelClose>();
         LoginButtonController loginButton = loginPanel.AddComponent<LoginButtonController>();
-        VKLoginWindowCanceButton cancel = Make("cancel", Make("login window", loginPanel)).AddComponent<VKLoginWindowCanceButton>();
+        VKLoginWindowCancelButton cancel = Make("cancel", Make("login window", loginPanel)).AddComponent<VKLoginWindowCancelButton>();
         TestButton testButton = Make("test button", null).AddComponent<TestButton>();
 
         GameObject menu = Make("menu", null);

@@ -6,7 +6,7 @@ using com.calroRix.VkUnityPlugin;
 
 
 
-public class LoginPanelColse : MonoBehaviour
+public class LoginPanelClose : MonoBehaviour
 {
 
 	// Use this for initialization

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class VKLoginWindowCanceButton : MonoBehaviour {
+public class VKLoginWindowCancelButton : MonoBehaviour {
 
     public void CloseWindow()
     {
